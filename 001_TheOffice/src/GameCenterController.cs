@@ -1,0 +1,14 @@
+/*
+ * Unity component storing a leaderboard id, settable in the Inspector, and a static field of its
+ * own type.
+ */
+using UnityEngine;
+using Methods;
+using Data;
+using UnityEngine.SceneManagement;
+
+public class GameCenterController : MonoBehaviour
+{
+	public string leaderboardId;
+	static GameCenterController instance;
+}
