@@ -47,7 +47,7 @@ public class FloorTile : MonoBehaviour {
 		}
 	}
 
-	public int GetPortalDirection( bool onEntering ){
+	public int GetPortalDirection( bool onEntering = false ){
 		int lastI = (int)owner.size.x - 1; //Max I value
 		int lastJ = (int)owner.size.y - 1; //Max J value
 		if( onEntering ){

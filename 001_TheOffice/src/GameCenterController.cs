@@ -3,9 +3,6 @@
  * own type.
  */
 using UnityEngine;
-using Methods;
-using Data;
-using UnityEngine.SceneManagement;
 
 public class GameCenterController : MonoBehaviour
 {

@@ -871,7 +871,7 @@ public class UIManager : StateKitLite<UIStates>
 	private void initAnimationInitialPositions()
 	{
 		livesHolderRectTransform = livesHolder.GetComponent<RectTransform>();
-		initialLivesPos = livesHolderRectTransform.anchoredPosition + livesHolderRectTransform.anchoredPosition;
+		initialLivesPos = livesHolderRectTransform.anchoredPosition;
 
 		pickupCounterRectTransform = pickupCounter.GetComponent<RectTransform>();
 		initialPickupCounterPos = pickupCounterRectTransform.anchoredPosition;

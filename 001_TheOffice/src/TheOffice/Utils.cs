@@ -13,7 +13,7 @@ using UnityEngine;
 
 namespace TheOffice
 {
-	public class Utils : MonoBehaviour
+	public static class Utils
 	{
 		// VARIABLES ------------
 		public static ZombieController	player;
@@ -52,7 +52,7 @@ namespace TheOffice
 				mapAsString += "\n";
 			}
 
-			print(mapAsString);
+			MonoBehaviour.print(mapAsString);
 		}
 
 		static public void PrintMap(bool[,] mapToPrint, string label)
@@ -66,12 +66,12 @@ namespace TheOffice
 				mapAsString += "\n";
 			}
 			
-			print(mapAsString);
+			MonoBehaviour.print(mapAsString);
 		}
 		#endregion
 
 		#region SetAltitude
-		static public Vector3 SetAltitude(Vector3 input, float altitude)
+		static public Vector3 SetAltitude(this Vector3 input, float altitude)
 		{
 			// Vector3 is a struct, so the caller's vector changes only if it assigns the returned
 			// value.
@@ -106,7 +106,7 @@ namespace TheOffice
 		#endregion
 
 		#region PrintDictionary
-		static public void Print(System.Collections.Generic.Dictionary<string, string> dictionary)
+		static public void Print(this System.Collections.Generic.Dictionary<string, string> dictionary)
 		{
 			string	dictionaryAsString = string.Empty;
 
@@ -114,7 +114,7 @@ namespace TheOffice
 			foreach(var item in dictionary)
 				dictionaryAsString += "\t" + item.Key + ":\t" + item.Value + "\n";
 
-			print(dictionaryAsString);
+			MonoBehaviour.print(dictionaryAsString);
 		}
 		#endregion
 	}

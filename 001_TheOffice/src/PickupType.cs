@@ -1,0 +1,11 @@
+public enum PickupType {
+	Coin,
+	Shield,
+	Bomb,
+	Breadcrumbs,
+	FixedCamera,
+	Enlarge,
+	Shrink,
+	SlowDown,
+	COUNT
+}

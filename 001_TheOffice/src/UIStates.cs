@@ -1,0 +1,11 @@
+public enum UIStates
+{
+	Start,
+	Home,
+	Play,
+	Win,
+	Loose,
+	CharacterSelect,
+	Settings,
+	Incentivised
+}
