@@ -18,7 +18,9 @@ namespace UnityEngine {
 		public static readonly List<Exception> errors = new List<Exception>();
 		public static int loadedScene = -1;
 		internal static int pendingScene = -1;
-		internal static readonly List<GameObject> objects = new List<GameObject>();
+		// The scene's objects in the order they were made, and their components.
+		public static readonly List<GameObject> objects = new List<GameObject>();
+		public static Component[] Components(GameObject go) { return go.components.ToArray(); }
 		static bool building;
 		static double fixedAccumulator;
 		static readonly List<KeyValuePair<double, KeyValuePair<MonoBehaviour, string>>> invokes = new List<KeyValuePair<double, KeyValuePair<MonoBehaviour, string>>>();
