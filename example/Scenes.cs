@@ -74,6 +74,8 @@ public static class Scenes {
 		});
 		Make("AdController").Add<AdController>(a => {
 			a.publisherId = "example";
+			a.secondsBetweenWinAds = a.secondsBetweenLoseAds = 60;
+			a.skipsBetweenWinAds = a.skipsBetweenLoseAds = 2;
 			a.adConditionsURL = adConditionsURL;
 			a.adConditionsJSON = "{\"secondsBetweenWinAds\":60,\"skipsBetweenWinAds\":2,\"secondsBetweenLoseAds\":60,\"skipsBetweenLoseAds\":2,"
 				+ "\"secondsBetweenIncentivisedAds\":0,\"skipsBetweenIncentivisedAds\":0}";
@@ -276,7 +278,7 @@ public static class Scenes {
 			}
 			// Every room but the first has a desk just inside its entrance.
 			if (r > 0) Obstacle("desk", go.transform, 0, 0.5f, 1);
-			Obstacle("chair", go.transform, 1, 0.5f, 0);
+			Obstacle("chair", go.transform, 0, 0.5f, 0);
 		}
 		GameObject wide = Make("Wide camera", null, 0, 10, -10);
 		wide.Add<Camera>(c => c.orthographicSize = 8);

@@ -130,7 +130,7 @@ namespace UnityEngine {
 		readonly Task<string> request;
 
 		public WWW(string url) {
-			request = Fetch(url);
+			request = Task.Run(() => Fetch(url));
 		}
 
 		static async Task<string> Fetch(string url) {

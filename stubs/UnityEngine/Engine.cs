@@ -332,7 +332,7 @@ namespace UnityEngine {
 			point = Vector3.zero;
 			for (int k = 0; k < 3; k++) {
 				float lo = Math.Max(minA[k], minB[k]), hi = Math.Min(maxA[k], maxB[k]);
-				if (lo > hi) return false;
+				if (lo >= hi) return false;
 				point[k] = (lo + hi) / 2;
 			}
 			return true;

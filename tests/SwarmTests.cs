@@ -1,0 +1,59 @@
+/*
+ * Scene 1, the swarm variant: jobs 14 and 15 of ../shared/jobs.md.
+ */
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static Game;
+
+public class SwarmTests {
+
+	static SwarmController Start() {
+		Load(1);
+		Do("click SwarmController.setToBackground false");
+		Until(() => BasePlayerController.gameState == BasePlayerController.GameStateType.Running);
+		return Find<SwarmController>();
+	}
+
+	[Fact]
+	public void MembersFollowTheLeaderDieInWallsOrFarAwayAndTheLeaderDiesWithTheLast() {
+		SwarmController leader = Start();
+		SwarmMember[] members = leader.swarmContainer.GetComponentsInChildren<SwarmMember>();
+		Wait(0.6f);
+		Assert.All(members.Where(m => !m.isDead), m => Assert.InRange(Vector3.Distance(m.transform.position, leader.transform.position), 0, 1));
+		members[0].transform.position = leader.transform.position + new Vector3(25, 0, 0);
+		Object.Instantiate(leader.GetComponentInChildren<MazeHelper>().pickupPieces[(int)PickupType.Coin], members[1].transform.position, Quaternion.identity);
+		Wait(0.1f);
+		Assert.True(members[0].isDead);
+		Assert.Equal(1, PlayerPrefsHelper.totalCurrency);
+		GameObject wall = (GameObject)Object.Instantiate(leader.GetComponentInChildren<MazeHelper>().wallPiece, leader.transform.position, Quaternion.identity);
+		wall.transform.localScale = new Vector3(200, 200, 1);
+		Wait(0.5f);
+		SwarmMember alive = members.First(m => !m.isDead);
+		Assert.True(alive.inWall);
+		Color colour = alive.memberBody.GetComponent<Renderer>().material.color;
+		Assert.True(colour.r > 0.5f && colour.g > 0.5f);
+		Until(() => members.All(m => m.isDead));
+		Wait(Scenes.frameTime);
+		Assert.Equal(2, BasePlayerController.livesLeft);
+	}
+
+	[Fact]
+	public void TheHudClearsTheMessageOnATurnFollowsProgressAndLivesAndSwitchesScenes() {
+		SwarmController leader = Start();
+		UIController hud = Find<UIController>();
+		Assert.Equal("Turn to start", hud.messageLabel.text);
+		Do("key left", "wait 1");
+		Assert.Equal("", hud.messageLabel.text);
+		Assert.True(hud.progresIndicator.fillAmount > 0.1f);
+		leader.Die();
+		Wait(Scenes.frameTime);
+		Assert.Equal(2, hud.livesUiObjects.Count(i => i.enabled));
+		Do("click UIController.switchScene");
+		Assert.Equal(2, Application.loadedLevel);
+		Load(1);
+		Engine.scenes.RemoveAt(2);
+		Do("click UIController.switchScene");
+		Assert.Equal(0, Application.loadedLevel);
+	}
+}
