@@ -77,7 +77,7 @@ public static class Scenes {
 			a.secondsBetweenWinAds = a.secondsBetweenLoseAds = 60;
 			a.skipsBetweenWinAds = a.skipsBetweenLoseAds = 2;
 			a.adConditionsURL = adConditionsURL;
-			a.adConditionsJSON = "{\"secondsBetweenWinAds\":60,\"skipsBetweenWinAds\":2,\"secondsBetweenLoseAds\":60,\"skipsBetweenLoseAds\":2,"
+			a.adConditionsJSON = "{\"secondsBetweenWinAds\":45,\"skipsBetweenWinAds\":3,\"secondsBetweenLoseAds\":45,\"skipsBetweenLoseAds\":3,"
 				+ "\"secondsBetweenIncentivisedAds\":0,\"skipsBetweenIncentivisedAds\":0}";
 		});
 		UIManager ui = MazeUI(sound);

@@ -245,4 +245,142 @@ public class MazeGameTests {
 		}
 		Assert.InRange(reversals, 1, 3);
 	}
+
+	// The rules the jobs rest on.
+
+	[Fact]
+	public void AnInterstitialWaitsForItsSecondsAndSkipsAndEveryRefusalCountsASkip() {
+		Load(0);
+		AdController ads = AdController.instance;
+		Fetched(20);
+		Assert.Equal(20, ads.secondsBetweenWinAds);
+		Assert.Equal(1, ads.skipsBetweenWinAds);
+		Assert.False(ads.TryToShowAd(true));
+		Assert.Equal(1, AdController.skippedAdsSoFar);
+		Wait(20);
+		Assert.True(ads.TryToShowAd(true));
+		Assert.Equal(0, AdController.skippedAdsSoFar);
+		Assert.False(ads.TryToShowAd(false));
+	}
+
+	// The conditions come over WWW, which ends on its own time, not the game's.
+	static void Fetched(int seconds) {
+		for (int i = 0; i < 1000 && AdController.instance.secondsBetweenLoseAds != seconds; i++) {
+			System.Threading.Thread.Sleep(5);
+			Wait(Scenes.frameTime);
+		}
+	}
+
+	[Fact]
+	public void WithoutTheConditionsAtTheUrlTheInspectorJsonSetsThePacing() {
+		string url = Scenes.adConditionsURL;
+		Scenes.adConditionsURL = "no such file.json";
+		try {
+			Load(0);
+		} finally {
+			Scenes.adConditionsURL = url;
+		}
+		Fetched(45);
+		Assert.Equal(45, AdController.instance.secondsBetweenLoseAds);
+		Assert.Equal(3, AdController.instance.skipsBetweenLoseAds);
+	}
+
+	[Fact]
+	public void TheFirstRunSwitchesSoundAndMusicOnAndLaterRunsReadThemBack() {
+		Load(0);
+		Assert.Equal(1, Saved("IsFirstRunKey"));
+		Assert.Equal(1, Saved("SoundIsOnKey"));
+		Assert.Equal(1, Saved("MusicIsOnKey"));
+		Load(0, "IsFirstRunKey 1;MusicIsOnKey 1");
+		Assert.False(SoundController.soundIsOn);
+		Assert.True(SoundController.musicIsOn);
+	}
+
+	[Fact]
+	public void EachVehicleIsUnlockedUnderItsOwnIndexedKeyAndTheFirstAlways() {
+		Load(0, "VehicleLockedStatusKey2 1;VehicleLockedStatusKey0 0");
+		Do("click characterPanelButtonPressed");
+		Assert.Equal(new[] { true, false, true }, UI.characterManager.vehicleUnlockedStatus);
+	}
+
+	[Fact]
+	public void AShieldAbsorbsOneBombAndABombWithoutOneKills() {
+		Load(0);
+		Play();
+		PlayerStats.ChangeStats(PickupType.Shield, Vehicle);
+		PlayerStats.ChangeStats(PickupType.Bomb, Vehicle);
+		Assert.Equal(3, BasePlayerController.livesLeft);
+		Assert.Equal(0, PlayerStats.values[PickupType.Shield]);
+		PlayerStats.ChangeStats(PickupType.Bomb, Vehicle);
+		Assert.Equal(2, BasePlayerController.livesLeft);
+	}
+
+	[Fact]
+	public void TimedPowerUpsRunOutAndAllEndWithTheRunning() {
+		Load(0);
+		Play();
+		foreach (PickupType p in new[] { PickupType.SlowDown, PickupType.Shrink, PickupType.Breadcrumbs, PickupType.FixedCamera }) PlayerStats.ChangeStats(p, Vehicle);
+		Wait(0.5f);
+		Assert.Equal(0.5f, PlayerStats.speedMultiplier);
+		Assert.Equal(0.5f, PlayerStats.scaleTarget);
+		Assert.Equal(4.5f, PlayerStats.values[PickupType.SlowDown], 1);
+		Assert.True(LineRendererHelper.instance.GetComponent<LineRenderer>().enabled);
+		Quaternion camera = Vehicle.cameraPivot.rotation;
+		Do("key left", "wait 0.3");
+		Assert.Equal(camera.eulerAngles, Vehicle.cameraPivot.rotation.eulerAngles);
+		Until(() => BasePlayerController.gameState != BasePlayerController.GameStateType.Running);
+		Wait(0.1f);
+		Assert.Equal(1, PlayerStats.speedMultiplier);
+		Assert.False(LineRendererHelper.instance.GetComponent<LineRenderer>().enabled);
+	}
+
+	[Fact]
+	public void LevelsStayAboveZeroOnlyAHigherLevelIsUnlockedAndEachLevelKeepsItsMaze() {
+		Load(0, "LastUnlockedLevel 3");
+		MazeHelper maze = Vehicle.GetComponentInChildren<MazeHelper>();
+		maze.changeCurrentLevel(-5, true);
+		Assert.Equal(1, MazeHelper.currentLevel);
+		Assert.Equal(3, PlayerPrefsHelper.lastUnlockedLevel);
+		maze.changeCurrentLevel(3, true);
+		maze.changeCurrentLevel(-1, true);
+		Assert.Equal(3, MazeHelper.currentLevel);
+		Assert.Equal(4, Saved("LastUnlockedLevel"));
+		string[] first = Walls(maze), again = Walls(maze);
+		Assert.Equal(first, again);
+		maze.changeCurrentLevel(2, true);
+		Assert.True(Walls(maze).Length > first.Length);
+	}
+
+	static string[] Walls(MazeHelper maze) {
+		maze.GenerateMaze();
+		return Engine.objects.Where(o => o.name.StartsWith("Wall(")).Select(o => o.transform.position.ToString()).ToArray();
+	}
+
+	[Fact]
+	public void ThePanelClampsItsIndexAndZoomsTheTwoNearestCharacters() {
+		Load(0);
+		Do("click characterPanelButtonPressed", "drag 700 0", "wait 1");
+		Assert.Equal(2, UI.characterManager.selectedCharacterIndex);
+		Do("drag 0 700", "wait 1");
+		Assert.Equal(0, UI.characterManager.selectedCharacterIndex);
+		Input.mouseHeld = true;
+		Input.mousePosition = new Vector3(400, 0, 0);
+		Wait(Scenes.frameTime);
+		Input.mousePosition = new Vector3(280, 0, 0);
+		Wait(Scenes.frameTime);
+		Input.mouseHeld = false;
+		Transform[] shown = UI.characterManager.transform.Cast<Transform>().ToArray();
+		Assert.Equal(1.5f, shown[0].localScale.x, 2);
+		Assert.Equal(1.5f, shown[1].localScale.x, 2);
+		Assert.Equal(1, shown[2].localScale.x);
+	}
+
+	[Fact]
+	public void TheCharacterPanelReturnsPastTheSettingsToTheScreenBefore() {
+		Load(0);
+		Do("click startPlayButtonPressed", "wait 0.5", "click pickupCounterButtonPressed", "wait 0.5", "click settingsButtonPressed", "click pickupCounterButtonPressed");
+		Assert.Equal(UIStates.CharacterSelect, UI.currentState);
+		Do("click characterSelectBackButtonPressed");
+		Assert.Equal(UIStates.Home, UI.currentState);
+	}
 }

@@ -164,4 +164,56 @@ public class OfficeTests {
 		Assert.True(after.x > before.x && after.y < before.y);
 		Assert.Equal(before.w, after.w);
 	}
+
+	// The rules the jobs rest on.
+
+	[Fact]
+	public void SpecialRoomsComeAtTheirIntervalAndRoomsOnlyWithinTheirBounds() {
+		RoomManager rooms = Start().roomManager;
+		for (int count = 0; count <= 9; count++) {
+			rooms.roomCount = count;
+			rooms.PlaceNextRoom();
+			Assert.Equal(count == 3 || count == 6 || count == 9, rooms.nextRoom.specialRoom);
+		}
+		Room kitchen = rooms.GetComponentsInChildren<Room>().First(r => r.name == "Kitchen");
+		kitchen.untilScore = 4;
+		rooms.roomCount = 5;
+		for (int i = 0; i < 20; i++) {
+			rooms.PlaceNextRoom();
+			Assert.NotEqual(kitchen, rooms.nextRoom);
+		}
+	}
+
+	[Fact]
+	public void TileIndicesFollowTheWorldAndEachEdgeGivesItsPortalDirection() {
+		Room lobby = Start().roomManager.startingRoom;
+		FloorTile entrance = lobby.entrances[0], exit = lobby.exits[0];
+		Assert.Equal(90, entrance.GetPortalDirection(true));
+		Assert.Equal(90, exit.GetPortalDirection());
+		lobby.transform.Rotate(Vector3.up, 90);
+		lobby.CalculateRoomIndices();
+		Assert.Equal(new[] { 1, 2 }, new[] { entrance.iPos, entrance.jPos });
+		Assert.Equal(180, entrance.GetPortalDirection(true));
+		Assert.Equal(180, exit.GetPortalDirection());
+		Assert.Equal(new Vector2(3, 3), lobby.size);
+		Assert.Equal(Vector3.back, TheOffice.Utils.GetDirectionOffset(180));
+		Assert.Equal(Vector3.one, TheOffice.Utils.GetDirectionOffset(45));
+	}
+
+	[Fact]
+	public void TheSpringRestsInsideItsSlackBandAndActsBeyondIt() {
+		Resort spring = new Resort { minLength = 1, maxLength = 2, position = new Vector3(1.5f, 0, 0) };
+		spring.Update(0.1f);
+		Assert.Equal(1.5f, spring.position.x);
+		spring.position = new Vector3(3, 0, 0);
+		spring.Update(0.1f);
+		Assert.True(spring.position.x < 3);
+		spring.Stop();
+		spring.position = spring.destination + new Vector3(0.5f, 0, 0);
+		spring.Update(0.1f);
+		Assert.True(spring.position.x > spring.destination.x + 0.5f);
+		spring.maxAmplitude = 1;
+		spring.Update(0.1f);
+		Assert.Equal(1, spring.position.magnitude, 3);
+	}
 }
