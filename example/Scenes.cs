@@ -237,6 +237,7 @@ public static class Scenes {
 			}
 		}
 		foreach (KeyValuePair<string, string> h in holders) made[h.Key].transform.SetParent(made[h.Value].transform, false);
+		((RectTransform)ui.livesHolder.transform).anchoredPosition = new Vector2(0, -40);
 		ui.livesUiObjects = Enumerable.Range(0, 3).Select(i => UIObject("life " + i, ui.livesHolder.transform).Add<Image>()).ToArray();
 		for (int i = 0; i < buttons.GetLength(0); i++) {
 			string method = buttons[i, 0];

@@ -60,6 +60,7 @@ public class MazeGameTests {
 		Load(0);
 		Play();
 		Wait(1.6f);
+		Assert.Equal(new Vector2(0, -40), ((RectTransform)UI.livesHolder.transform).anchoredPosition);
 		Assert.Equal(2, BasePlayerController.livesLeft);
 		Assert.Equal(BasePlayerController.GameStateType.DeathAnimation, BasePlayerController.gameState);
 		Assert.Equal(2, UI.livesUiObjects.Count(i => i.enabled));

@@ -20,7 +20,9 @@ public class SwarmTests {
 		SwarmController leader = Start();
 		SwarmMember[] members = leader.swarmContainer.GetComponentsInChildren<SwarmMember>();
 		Wait(0.6f);
-		Assert.All(members.Where(m => !m.isDead), m => Assert.InRange(Vector3.Distance(m.transform.position, leader.transform.position), 0, 1));
+		leader.setToBackground(true);
+		Wait(0.5f);
+		Assert.All(members.Where(m => !m.isDead), m => Assert.InRange(Vector3.Distance(m.transform.position, leader.transform.position), 0, 0.01f));
 		members[0].transform.position = leader.transform.position + new Vector3(25, 0, 0);
 		Object.Instantiate(leader.GetComponentInChildren<MazeHelper>().pickupPieces[(int)PickupType.Coin], members[1].transform.position, Quaternion.identity);
 		Wait(0.1f);
@@ -43,9 +45,10 @@ public class SwarmTests {
 		SwarmController leader = Start();
 		UIController hud = Find<UIController>();
 		Assert.Equal("Turn to start", hud.messageLabel.text);
-		Do("key left", "wait 1");
+		Do("key left", "wait 2");
 		Assert.Equal("", hud.messageLabel.text);
-		Assert.True(hud.progresIndicator.fillAmount > 0.1f);
+		Assert.True(MazeHelper.mazeProgress > 0.2f);
+		Assert.Equal(MazeHelper.mazeProgress, hud.progresIndicator.fillAmount, 1);
 		leader.Die();
 		Wait(Scenes.frameTime);
 		Assert.Equal(2, hud.livesUiObjects.Count(i => i.enabled));
