@@ -236,13 +236,14 @@ public class MazeGameTests {
 		Assert.Equal(Quaternion.identity.w, wheel.localRotation.w);
 		Do("click startPlayButtonPressed", "click homePlayButtonPressed");
 		int reversals = 0;
-		float last = 0, previous = wheel.localRotation.x;
+		float last = 0;
+		Quaternion previous = wheel.localRotation;
 		for (int i = 0; i < 60; i++) {
 			Wait(Scenes.frameTime);
-			float step = wheel.localRotation.x - previous;
+			float step = (Quaternion.Inverse(previous) * wheel.localRotation).x;
 			if (step * last < 0) reversals++;
 			if (step != 0) last = step;
-			previous = wheel.localRotation.x;
+			previous = wheel.localRotation;
 		}
 		Assert.InRange(reversals, 1, 3);
 	}
