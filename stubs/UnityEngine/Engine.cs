@@ -120,6 +120,12 @@ namespace UnityEngine {
 			foreach (Transform child in go.transform) Wake(child.gameObject);
 		}
 
+		// A component added at run time wakes at once, on its own.
+		internal static void Added(Component c) {
+			MonoBehaviour mb = c as MonoBehaviour;
+			if (mb != null && !building && mb.gameObject.activeInHierarchy) WakeOne(mb);
+		}
+
 		static void WakeOne(MonoBehaviour mb) {
 			mb.awoken = true;
 			Call(mb, "Awake");

@@ -95,7 +95,7 @@ namespace UnityEngine {
 				components.Add(c);
 			}
 			c.Attach(this);
-			Engine.Wake(this);
+			Engine.Added(c);
 			return c;
 		}
 	}
