@@ -294,36 +294,20 @@ namespace UnityEngine {
 			}
 			HashSet<KeyValuePair<Component, Component>> now = new HashSet<KeyValuePair<Component, Component>>();
 			Component[] bodies = cols.Select(c => (Component)c.GetComponentInParent<Rigidbody>()).ToArray();
-			for (int i = 0; i < cols.Count; i++) {
-				for (int j = i + 1; j < cols.Count; j++) {
-					if ((bodies[i] == null && bodies[j] == null) || bodies[i] == bodies[j]) continue;
-					Vector3 point;
-					if (!Overlap(cols[i].min, cols[i].max, cols[j].min, cols[j].max, out point)) continue;
-					KeyValuePair<Component, Component> pair = new KeyValuePair<Component, Component>(cols[i], cols[j]);
-					now.Add(pair);
-					if (touching.Contains(pair) || !cols[i].gameObject.activeInHierarchy || !cols[j].gameObject.activeInHierarchy) continue;
-					if (cols[i].isTrigger || cols[j].isTrigger) {
-						Send(cols[i], bodies[i], "OnTriggerEnter", cols[j]);
-						Send(cols[j], bodies[j], "OnTriggerEnter", cols[i]);
-					} else {
-						Send(cols[i], bodies[i], "OnCollisionEnter", new Collision(cols[j].gameObject, point));
-						Send(cols[j], bodies[j], "OnCollisionEnter", new Collision(cols[i].gameObject, point));
-					}
+			Overlaps(cols, bodies, c => c.min, c => c.max, now, (i, j, point) => {
+				if (cols[i].isTrigger || cols[j].isTrigger) {
+					Send(cols[i], bodies[i], "OnTriggerEnter", cols[j]);
+					Send(cols[j], bodies[j], "OnTriggerEnter", cols[i]);
+				} else {
+					Send(cols[i], bodies[i], "OnCollisionEnter", new Collision(cols[j].gameObject, point));
+					Send(cols[j], bodies[j], "OnCollisionEnter", new Collision(cols[i].gameObject, point));
 				}
-			}
+			});
 			Component[] bodies2 = cols2.Select(c => (Component)c.GetComponentInParent<Rigidbody2D>()).ToArray();
-			for (int i = 0; i < cols2.Count; i++) {
-				for (int j = i + 1; j < cols2.Count; j++) {
-					if ((bodies2[i] == null && bodies2[j] == null) || bodies2[i] == bodies2[j]) continue;
-					Vector3 point;
-					if (!Overlap(cols2[i].min, cols2[i].max, cols2[j].min, cols2[j].max, out point)) continue;
-					KeyValuePair<Component, Component> pair = new KeyValuePair<Component, Component>(cols2[i], cols2[j]);
-					now.Add(pair);
-					if (touching.Contains(pair) || !cols2[i].gameObject.activeInHierarchy || !cols2[j].gameObject.activeInHierarchy) continue;
-					Send(cols2[i], bodies2[i], "OnTriggerEnter2D", cols2[j]);
-					Send(cols2[j], bodies2[j], "OnTriggerEnter2D", cols2[i]);
-				}
-			}
+			Overlaps(cols2, bodies2, c => c.min, c => c.max, now, (i, j, point) => {
+				Send(cols2[i], bodies2[i], "OnTriggerEnter2D", cols2[j]);
+				Send(cols2[j], bodies2[j], "OnTriggerEnter2D", cols2[i]);
+			});
 			foreach (KeyValuePair<Component, Component> pair in touching) {
 				if (now.Contains(pair) || !pair.Key || !pair.Value) continue;
 				string exit = pair.Key is Collider2D ? "OnTriggerExit2D" : "OnTriggerExit";
@@ -332,6 +316,21 @@ namespace UnityEngine {
 				Send(pair.Value, null, exit, pair.Key);
 			}
 			touching = now;
+		}
+
+		// Pairs that do not move together and whose boxes overlap; enter runs for those that just began.
+		static void Overlaps<C>(List<C> cols, Component[] bodies, Func<C, Vector3> min, Func<C, Vector3> max,
+			HashSet<KeyValuePair<Component, Component>> now, Action<int, int, Vector3> enter) where C : Component {
+			for (int i = 0; i < cols.Count; i++) {
+				for (int j = i + 1; j < cols.Count; j++) {
+					if ((bodies[i] == null && bodies[j] == null) || bodies[i] == bodies[j]) continue;
+					Vector3 point;
+					if (!Overlap(min(cols[i]), max(cols[i]), min(cols[j]), max(cols[j]), out point)) continue;
+					KeyValuePair<Component, Component> pair = new KeyValuePair<Component, Component>(cols[i], cols[j]);
+					now.Add(pair);
+					if (!touching.Contains(pair) && cols[i].gameObject.activeInHierarchy && cols[j].gameObject.activeInHierarchy) enter(i, j, point);
+				}
+			}
 		}
 
 		static bool Overlap(Vector3 minA, Vector3 maxA, Vector3 minB, Vector3 maxB, out Vector3 point) {
