@@ -9,8 +9,8 @@ public class LineRendererHelper : MonoBehaviour {
 
 	public static LineRendererHelper instance;
 	public Transform target;
-	public float minDistance = 0.5f;
 
+	const float minDistance = 0.5f;
 	LineRenderer line;
 	Vector3 lastPoint;
 

@@ -20,8 +20,8 @@ public class MazeHelper : MonoBehaviour {
 	public GameObject exitPiece;
 	public GameObject[] pickupPieces;
 	public float cellSize = 4f;
-	public float wallThickness = 0.5f;
 
+	const float wallThickness = 0.5f;
 	GameObject maze;
 	int checkedTiles, totalTiles;
 	bool posesReady;

@@ -136,7 +136,7 @@ namespace UnityEngine {
 		static async Task<string> Fetch(string url) {
 			try {
 				if (url.StartsWith("http://") || url.StartsWith("https://")) return await client.GetStringAsync(url);
-				return await File.ReadAllTextAsync(url.StartsWith("file://") ? new Uri(url).LocalPath : url);
+				return await File.ReadAllTextAsync(url);
 			} catch (Exception) {
 				return string.Empty;
 			}

@@ -87,10 +87,6 @@ namespace UnityEngine {
 			for (int i = (int)Math.Round(seconds / dt); i > 0; i--) Frame(dt);
 		}
 
-		public static void Pause(bool paused) {
-			foreach (MonoBehaviour mb in Running(true)) Call(mb, "OnApplicationPause", paused);
-		}
-
 		static List<MonoBehaviour> Running(bool startedOnly) {
 			List<MonoBehaviour> list = new List<MonoBehaviour>();
 			foreach (GameObject go in objects.ToArray()) {
