@@ -172,7 +172,7 @@ public static class Host {
 			+ " (" + player.characterActions.action + ", wheel " + spinning.localEulerAngles.x.ToString("0") + "), camera at " + (Vector2)player.cameraPivot.position + " turned "
 			+ player.cameraPivot.eulerAngles.z.ToString("0") + ", light " + player.directionalLight.color);
 		s.AppendLine("power-ups: " + string.Join(", ", PlayerStats.values.Where(p => p.Value > 0).Select(p => p.Key + " " + p.Value.ToString("0.0")))
-			+ "; scale " + PlayerStats.scaleTarget + ", speed x" + PlayerStats.speedMultiplier + "; stack: " + string.Join(", ", Find<UIPowerupStack>().transform.Cast<Transform>()
+			+ "; scale " + player.transform.localScale.x.ToString("0.00") + " (target " + PlayerStats.scaleTarget + "), speed x" + PlayerStats.speedMultiplier + "; stack: " + string.Join(", ", Find<UIPowerupStack>().transform.Cast<Transform>()
 			.Where(t => Enum.IsDefined(typeof(PickupType), t.name) && t.GetComponent<Text>().rectTransform.anchoredPosition.y >= 0).OrderByDescending(t => t.GetComponent<Text>().rectTransform.anchoredPosition.y).Select(t => t.name)));
 		LineRenderer trail = LineRendererHelper.instance.GetComponent<LineRenderer>();
 		s.AppendLine("breadcrumbs " + OnOff(trail.enabled) + ", " + trail.positionCount + " points");

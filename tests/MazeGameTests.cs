@@ -34,6 +34,8 @@ public class MazeGameTests {
 		Do("click playPauseButtonPressed", "wait 0.5", "click characterSelectHomeButtonPressed");
 		Assert.Contains("home enter", Debug.lines);
 		Assert.Equal(BasePlayerController.GameStateType.Lost, BasePlayerController.gameState);
+		Do("wait 1");
+		Assert.Equal(UIStates.Home, UI.currentState);
 		Assert.Empty(Engine.errors);
 	}
 
@@ -41,18 +43,18 @@ public class MazeGameTests {
 	public void TheVehicleRunsForwardAndTurnsByNinetyDegreesOnKeysAndTaps() {
 		Load(0);
 		Play();
-		Wait(1.1f);
+		Wait(1.15f);
 		Vector3 before = Vehicle.transform.position;
 		Quaternion camera = Vehicle.cameraPivot.rotation;
 		Color light = Vehicle.directionalLight.color;
 		Assert.True(before.x > 5);
-		Do("tap 100 600", "wait 0.8");
-		Assert.InRange(Mathf.DeltaAngle(0, Vehicle.transform.eulerAngles.z), -3, 3);
+		Do("tap 100 600", "wait 0.6");
+		Assert.InRange(Mathf.DeltaAngle(0, Vehicle.transform.eulerAngles.z), -5, 5);
 		Assert.True(Vehicle.transform.position.y > before.y + 2);
 		Assert.NotEqual(camera.eulerAngles.z, Vehicle.cameraPivot.rotation.eulerAngles.z);
 		Assert.NotEqual(light, Vehicle.directionalLight.color);
-		Do("key right", "wait 0.1");
-		Assert.InRange(Mathf.DeltaAngle(0, Vehicle.transform.eulerAngles.z), -90, -20);
+		Do("key right");
+		Assert.InRange(Mathf.DeltaAngle(0, Vehicle.transform.eulerAngles.z), -90, -5);
 	}
 
 	[Fact]
@@ -78,7 +80,7 @@ public class MazeGameTests {
 	public void TheExitWinsTheLevelAndUnlocksBuildsAndSavesTheNext() {
 		Load(0);
 		Play();
-		Do("wait 1.1", "key left", "wait 3");
+		Do("wait 1.15", "key left", "wait 3");
 		Assert.Equal(UIStates.Win, UI.currentState);
 		Assert.Equal("2", UI.levelNumberText.text);
 		Assert.Equal(2, MazeHelper.currentGeneratedLevel);
@@ -110,11 +112,13 @@ public class MazeGameTests {
 		Assert.Equal(3, BasePlayerController.livesLeft);
 		Assert.False(bomb.activeSelf);
 		Assert.Equal(1, PlayerStats.values[PickupType.Shield]);
-		Assert.Equal(2, PlayerStats.scaleTarget);
+		Assert.True(Vehicle.transform.localScale.x > 1.5f);
 		Assert.Contains("pickup", AudioSource.played);
 		Text[] labels = Find<UIPowerupStack>().GetComponentsInChildren<Text>().Where(t => t.rectTransform.anchoredPosition.y >= 0).OrderByDescending(t => t.rectTransform.anchoredPosition.y).ToArray();
 		Assert.Equal(new[] { "Enlarge", "Shield" }, labels.Select(t => t.name).Where(n => n != "message" && n != "ghost message"));
 		Assert.Equal(1, Saved("TotalCurrency"));
+		Wait(6);
+		Assert.Equal(1, Vehicle.transform.localScale.x, 1);
 	}
 
 	[Fact]

@@ -1,5 +1,5 @@
 /*
- * Analytics events of the maze game, logged as PluginHelper logs its own.
+ * Analytics events of the maze game: each is always printed, with its parameters.
  */
 using UnityEngine;
 using System.Collections.Generic;

@@ -106,6 +106,8 @@ public class PlayerStats : MonoBehaviour {
 					break;
 				}
 		}
+		if (bpc)
+			bpc.transform.localScale = Vector3.Lerp (bpc.transform.localScale, Vector3.one * scaleTarget, Time.deltaTime * 5);
 		if (LineRendererHelper.instance) {
 			LineRendererHelper.SetEnabled (values [PickupType.Breadcrumbs] > 0);
 		}

@@ -551,6 +551,7 @@ public class UIManager : StateKitLite<UIStates>
 	public void characterSelectHomeButtonPressed()
 	{
 		vehicleController.Loose();
+		alreadyUpdatedUIState = true;
 		UIManager.instance.currentState = UIStates.Home;
 		soundController.playUIButtonSound();
 		soundController.playUIButtonSound();
