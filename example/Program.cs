@@ -1,7 +1,7 @@
 /*
  * The example host: it does Unity's part for the game's scripts and no more. It loads the scenes of
  * Scenes.cs, runs their frames on the engine stand-in and reads typed commands, one a line:
- *   wait S | key NAME | tap X Y | drag X1 X2 | click [OBJECT.]METHOD [ARGS] | scene N | show | quit
+ *   wait S | key NAME | tap X Y | drag X1 X2 | click [OBJECT.]METHOD [ARGS] | set OBJECT.FIELD VALUE | scene N | show | quit
  * --debug starts it as a development build. What show prints is read off the game's own objects.
  */
 using System;
@@ -22,7 +22,7 @@ public static class Host {
 		Debug.isDebugBuild = args.Contains("--debug");
 		Debug.output = line => Console.WriteLine("  | " + line);
 		Start();
-		Console.WriteLine("Scene 0 loaded. Commands: wait S, key NAME, tap X Y, drag X1 X2, click [OBJECT.]METHOD [ARGS], scene N, show, quit");
+		Console.WriteLine("Scene 0 loaded. Commands: wait S, key NAME, tap X Y, drag X1 X2, click [OBJECT.]METHOD [ARGS], set OBJECT.FIELD VALUE, scene N, show, quit");
 		string line;
 		while ((line = Console.ReadLine()) != null && line.Trim() != "quit") {
 			try {
@@ -73,6 +73,9 @@ public static class Host {
 			Click(w[1], w.Skip(2).ToArray());
 			Engine.Frame(Scenes.frameTime);
 			break;
+		case "set":
+			Set(w[1], w[2]);
+			break;
 		case "scene":
 			Engine.LoadScene(int.Parse(w[1]));
 			Engine.Frame(Scenes.frameTime);
@@ -107,11 +110,8 @@ public static class Host {
 		}
 		int dot = target.IndexOf('.');
 		string typeName = dot < 0 ? "UIManager" : target.Substring(0, dot), methodName = target.Substring(dot + 1);
-		Component c = Engine.objects.Where(o => o.activeInHierarchy).SelectMany(Engine.Components).FirstOrDefault(x => x.GetType().Name == typeName);
-		if (c == null) {
-			Console.WriteLine("no active " + typeName);
-			return;
-		}
+		Component c = Active(typeName);
+		if (c == null) return;
 		MethodInfo m = c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
 			.FirstOrDefault(x => x.Name == methodName && x.GetParameters().Length >= args.Length && x.GetParameters().Count(p => !p.IsOptional) <= args.Length);
 		if (m == null) {
@@ -121,6 +121,22 @@ public static class Host {
 		object[] values = m.GetParameters().Select((p, i) => i >= args.Length ? Type.Missing
 			: p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i]) : Convert.ChangeType(args[i], p.ParameterType)).ToArray();
 		m.Invoke(m.IsStatic ? null : c, values);
+	}
+
+	static Component Active(string typeName) {
+		Component c = Engine.objects.Where(o => o.activeInHierarchy).SelectMany(Engine.Components).FirstOrDefault(x => x.GetType().Name == typeName);
+		if (c == null) Console.WriteLine("no active " + typeName);
+		return c;
+	}
+
+	// As Unity's inspector sets a public field while the game plays.
+	static void Set(string target, string value) {
+		int dot = target.IndexOf('.');
+		Component c = Active(target.Substring(0, dot));
+		if (c == null) return;
+		FieldInfo f = c.GetType().GetField(target.Substring(dot + 1), BindingFlags.Public | BindingFlags.Instance);
+		if (f == null) Console.WriteLine(c.GetType().Name + " has no public field " + target.Substring(dot + 1));
+		else f.SetValue(c, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, value) : Convert.ChangeType(value, f.FieldType));
 	}
 
 	static T Find<T>() where T : UnityEngine.Object {

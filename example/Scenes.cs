@@ -99,6 +99,8 @@ public static class Scenes {
 			u.powerupStack = PowerupStack(hud.transform);
 		});
 		SwarmController leader = Player<SwarmController>("Swarm leader", null, "Leader");
+		Wire(UIObject("start button", hud.transform).Add<Button>(), "setToBackground", () => leader.setToBackground(false));
+		Wire(UIObject("next scene button", hud.transform).Add<Button>(), "switchScene", () => hud.GetComponent<UIController>().switchScene());
 		leader.swarmContainer = Make("Swarm").transform;
 		for (int i = 0; i < 8; i++) {
 			GameObject member = Make("Member " + i, leader.swarmContainer, i % 4, i / 4);
@@ -211,7 +213,8 @@ public static class Scenes {
 		{ "soundOnOffButtonPressed", "soundOnButton" }, { "soundOnOffButtonPressed", "soundOffButton" },
 		{ "musicOnOffButtonPressed", "musicOnButton" }, { "musicOnOffButtonPressed", "musicOffButton" },
 		{ "resetPlayerPrefsButtonPressed", "resetUserPrefsButton" },
-		{ "characterSelectBackButtonPressed", "characterSelectPanel" }, { "characterRestorePurchasesButtonPressed", "characterSelectPanel" },
+		{ "characterSelectBackButtonPressed", "characterSelectPanel" }, { "characterSelectBackButtonPressed", "settingsPanel" },
+		{ "characterRestorePurchasesButtonPressed", "characterSelectPanel" },
 		{ "incentivisedYesBtnPressed", "incentivisedPanel" }, { "incentivisedNoBtnPressed", "incentivisedPanel" },
 	};
 
@@ -245,6 +248,7 @@ public static class Scenes {
 			MethodInfo m = typeof(UIManager).GetMethod(method);
 			Wire(button, method, () => m.Invoke(ui, null));
 		}
+		ui.pickupCounter.GetComponentInChildren<Text>().text = "0";
 		GameObject holder = Make("Character camera", null, 0, -50, 10);
 		ui.characterManager = Make("CharacterManager", holder.transform).Add<CharacterManager>();
 		PowerupStack(canvas.transform);
@@ -260,10 +264,11 @@ public static class Scenes {
 			m.firstSpecialRoom = 3;
 			m.secondSpecialRoom = 6;
 		});
-		string[] names = { "Lobby", "Open space", "Meeting room", "Kitchen", "Copy room", "Boss office" };
+		string[] names = { "Lobby", "Open space", "Meeting room", "Kitchen", "Copy room", "Boss office", "Board room" };
 		for (int r = 0; r < names.Length; r++) {
 			GameObject go = Make(names[r], manager.transform, r * 10, 0, r == 0 ? 0 : 20);
-			Room room = go.Add<Room>(x => { x.specialRoom = r == 5; x.chanceMultiplier = r == 2 ? 3 : 1; });
+			// Two special rooms, so that the pool holds another while one of them is in the window.
+			Room room = go.Add<Room>(x => { x.specialRoom = r >= 5; x.chanceMultiplier = r == 2 ? 3 : 1; });
 			if (r == 0) manager.startingRoom = room;
 			for (int i = 0; i < 3; i++) {
 				for (int j = 0; j < 3; j++) {

@@ -167,6 +167,8 @@ public class MazeGameTests {
 		Assert.False(UI.resetUserPrefsButton.gameObject.activeSelf);
 		Assert.Equal(0, Saved("SoundIsOnKey"));
 		Assert.Equal(0, Saved("MusicIsOnKey"));
+		Do("click characterSelectBackButtonPressed");
+		Assert.Equal(UIStates.Start, UI.currentState);
 		Load(0, "TotalCurrency 40", true);
 		Do("click settingsButtonPressed", "click resetPlayerPrefsButtonPressed");
 		Assert.Equal(0, PlayerPrefs.GetInt("TotalCurrency"));

@@ -10,7 +10,7 @@ public class SwarmTests {
 
 	static SwarmController Start() {
 		Load(1);
-		Do("click SwarmController.setToBackground false");
+		Do("click setToBackground");
 		Until(() => BasePlayerController.gameState == BasePlayerController.GameStateType.Running);
 		return Find<SwarmController>();
 	}
@@ -52,11 +52,11 @@ public class SwarmTests {
 		leader.Die();
 		Wait(Scenes.frameTime);
 		Assert.Equal(2, hud.livesUiObjects.Count(i => i.enabled));
-		Do("click UIController.switchScene");
+		Do("click switchScene");
 		Assert.Equal(2, Application.loadedLevel);
 		Load(1);
 		Engine.scenes.RemoveAt(2);
-		Do("click UIController.switchScene");
+		Do("click switchScene");
 		Assert.Equal(0, Application.loadedLevel);
 	}
 }

@@ -55,6 +55,10 @@ namespace UnityEngine {
 				foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToArray()) {
 					if (go.activeInHierarchy && !mb.awoken) WakeOne(mb);
 				}
+				// A scene's source with a clip plays it on awake, as Unity's playOnAwake does.
+				foreach (AudioSource source in go.components.OfType<AudioSource>()) {
+					if (go.activeInHierarchy && source.playOnAwake && source.clip != null) source.Play();
+				}
 			}
 		}
 

@@ -80,7 +80,7 @@ namespace UnityEngine {
 		// What has played, newest last: the clip's name, marked when nobody could hear it.
 		public static readonly List<string> played = new List<string>();
 		public AudioClip clip;
-		public bool loop, mute;
+		public bool loop, mute, playOnAwake = true;
 		public float volume = 1, pitch = 1;
 		[NonSerialized] bool playing;
 		[NonSerialized] float startTime;

@@ -33,7 +33,7 @@ namespace UnityEngine.EventSystems {
 
 	public class EventSystem {
 		public static readonly EventSystem current = new EventSystem();
-		// Set by the host while its pointer is on a UI element.
+		// Never set: the host's taps are never on a UI element (its buttons are clicked by name).
 		public bool pointerOverUI;
 		public bool IsPointerOverGameObject() { return pointerOverUI; }
 	}
