@@ -46,9 +46,8 @@ namespace UnityEngine {
 
 	public class Rigidbody : Component {
 		public bool isKinematic;
-		public bool isSleeping;
-		public void WakeUp() { isSleeping = false; }
-		public void Sleep() { isSleeping = true; }
+		public void WakeUp() { }
+		public void Sleep() { }
 	}
 
 	public class Rigidbody2D : Component {

@@ -47,16 +47,11 @@ namespace UnityEngine {
 	}
 
 	public class ParticleSystem : Component {
-		public bool isPlaying;
-		public void Play() { isPlaying = true; }
+		public void Play() { }
 	}
 
 	public class Animation : Behaviour {
-		public string lastPlayed;
-		public bool Play(string animation) {
-			lastPlayed = animation;
-			return true;
-		}
+		public bool Play(string animation) { return true; }
 	}
 
 	public class LineRenderer : Renderer {
