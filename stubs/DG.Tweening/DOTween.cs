@@ -146,7 +146,7 @@ namespace DG.Tweening {
 			return To(() => target.color, v => target.color = v, (s, e) => Color.Lerp(s, endValue, e), duration);
 		}
 
-		public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false) {
+		public static Tweener DOMove(this Transform target, Vector3 endValue, float duration) {
 			return To(() => target.position, v => target.position = v, (s, e) => s + (endValue - s) * e, duration);
 		}
 
