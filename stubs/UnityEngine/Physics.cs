@@ -11,9 +11,9 @@ namespace UnityEngine {
 		internal virtual Vector3 min { get { return transform.position; } }
 		internal virtual Vector3 max { get { return transform.position; } }
 
-		// The world box around a local box, turned and scaled with its object.
-		internal static void WorldBox(Transform t, Vector3 center, Vector3 size, out Vector3 min, out Vector3 max) {
-			Vector3 c = t.TransformPoint(center);
+		// The world box around a box centred on its object, turned and scaled with it.
+		internal static void WorldBox(Transform t, Vector3 size, out Vector3 min, out Vector3 max) {
+			Vector3 c = t.position;
 			Vector3 e = Vector3.Scale(t.lossyScale, size) * 0.5f;
 			Quaternion r = t.rotation;
 			Vector3 ax = r * Vector3.right, ay = r * Vector3.up, az = r * Vector3.forward;
@@ -27,19 +27,17 @@ namespace UnityEngine {
 	}
 
 	public class BoxCollider : Collider {
-		public Vector3 center;
 		public Vector3 size = Vector3.one;
-		internal override Vector3 min { get { Vector3 lo, hi; WorldBox(transform, center, size, out lo, out hi); return lo; } }
-		internal override Vector3 max { get { Vector3 lo, hi; WorldBox(transform, center, size, out lo, out hi); return hi; } }
+		internal override Vector3 min { get { Vector3 lo, hi; WorldBox(transform, size, out lo, out hi); return lo; } }
+		internal override Vector3 max { get { Vector3 lo, hi; WorldBox(transform, size, out lo, out hi); return hi; } }
 	}
 
 	// 2D boxes lie in the XY plane and span all depths.
 	public class Collider2D : Behaviour {
 		public bool isTrigger;
-		public Vector2 offset;
 		public Vector2 size = Vector2.one;
-		internal Vector3 min { get { Vector3 lo, hi; Collider.WorldBox(transform, offset, new Vector3(size.x, size.y, 0), out lo, out hi); return new Vector3(lo.x, lo.y, float.MinValue); } }
-		internal Vector3 max { get { Vector3 lo, hi; Collider.WorldBox(transform, offset, new Vector3(size.x, size.y, 0), out lo, out hi); return new Vector3(hi.x, hi.y, float.MaxValue); } }
+		internal Vector3 min { get { Vector3 lo, hi; Collider.WorldBox(transform, new Vector3(size.x, size.y, 0), out lo, out hi); return new Vector3(lo.x, lo.y, float.MinValue); } }
+		internal Vector3 max { get { Vector3 lo, hi; Collider.WorldBox(transform, new Vector3(size.x, size.y, 0), out lo, out hi); return new Vector3(hi.x, hi.y, float.MaxValue); } }
 	}
 
 	public class BoxCollider2D : Collider2D { }
