@@ -207,6 +207,15 @@ public class MazeGameTests {
 		Until(() => UI.currentState == UIStates.Incentivised);
 		Wait(7);
 		Assert.Equal(UIStates.Loose, UI.currentState);
+		// The rewarded ad is used up and none is fetched again: though an interstitial is there,
+		// the last life ends the round.
+		Load(0, "", true);
+		HZIncentivizedAd.SetDisplayListener(null);
+		HZIncentivizedAd.Show();
+		Wait(HeyzapAds.adSeconds);
+		Play();
+		Until(() => UI.currentState == UIStates.Incentivised || UI.currentState == UIStates.Loose);
+		Assert.Equal(UIStates.Loose, UI.currentState);
 	}
 
 	[Fact]

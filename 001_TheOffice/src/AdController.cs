@@ -98,7 +98,7 @@ public class AdController : MonoBehaviour {
 		WWW www = new WWW(adConditionsURL);
 		yield return www;
 
-		if (www.isDone && www.text != string.Empty)
+		if (www.isDone && string.IsNullOrEmpty(www.error) && www.text != string.Empty)
 		{
 			adConditionsJSON = www.text;
 		}
@@ -163,7 +163,7 @@ public class AdController : MonoBehaviour {
 
 	public bool CanShowIncentivised()
 	{
-		bool show = HZInterstitialAd.IsAvailable();
+		bool show = HZIncentivizedAd.IsAvailable();
 		// This only checks; nothing is counted or reset here, so callers follow it with
 		// ShowIncentivised.
 		show &= Time.fixedTime >= lastAdSeconds + secondsBetweenIncentivisedAds; //we got to the point where we can show it

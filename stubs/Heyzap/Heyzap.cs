@@ -70,6 +70,7 @@ namespace Heyzap {
 
 		public static void SetDisplayListener(AdDisplayListener l) { listener = l; }
 		public static void Fetch() { fetched = HeyzapAds.started; }
+		public static bool IsAvailable() { return fetched; }
 
 		public static void Show() {
 			if (!fetched) return;

@@ -127,23 +127,26 @@ namespace UnityEngine {
 	// A GET of an http(s) address or a read of a file path; isDone once it has ended either way.
 	public class WWW {
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
-		readonly Task<string> request;
+		readonly Task<(string text, string error)> request;
 
 		public WWW(string url) {
 			request = Task.Run(() => Fetch(url));
 		}
 
-		static async Task<string> Fetch(string url) {
+		// As in Unity, an HTTP error keeps its body as text and sets error.
+		static async Task<(string, string)> Fetch(string url) {
 			try {
-				if (url.StartsWith("http://") || url.StartsWith("https://")) return await client.GetStringAsync(url);
-				return await File.ReadAllTextAsync(url);
-			} catch (Exception) {
-				return string.Empty;
+				if (!url.StartsWith("http://") && !url.StartsWith("https://")) return (await File.ReadAllTextAsync(url), null);
+				HttpResponseMessage response = await client.GetAsync(url);
+				return (await response.Content.ReadAsStringAsync(), response.IsSuccessStatusCode ? null : (int)response.StatusCode + " " + response.ReasonPhrase);
+			} catch (Exception e) {
+				return (string.Empty, e.Message);
 			}
 		}
 
 		public bool isDone { get { return request.IsCompleted; } }
-		public string text { get { return request.IsCompleted ? request.Result : string.Empty; } }
+		public string text { get { return request.IsCompleted ? request.Result.text : string.Empty; } }
+		public string error { get { return request.IsCompleted ? request.Result.error : null; } }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]
