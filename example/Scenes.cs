@@ -104,8 +104,6 @@ public static class Scenes {
 		leader.swarmContainer = Make("Swarm").transform;
 		for (int i = 0; i < 8; i++) {
 			GameObject member = Make("Member " + i, leader.swarmContainer, i % 4, i / 4);
-			member.Add<Rigidbody>();
-			member.Add<Rigidbody2D>();
 			member.Add<BoxCollider2D>(b => { b.isTrigger = true; b.size = new Vector2(0.8f, 0.8f); });
 			member.Add<SwarmMember>(s => {
 				s.memberBody = Make("body", member.transform);

@@ -6,7 +6,7 @@
  */
 using UnityEngine;
 
-[RequireComponent(typeof(Rigidbody))]
+[RequireComponent(typeof(Rigidbody2D))]
 public class SwarmMember : MonoBehaviour
 {
     BasePlayerController owner;

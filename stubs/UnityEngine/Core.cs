@@ -169,6 +169,7 @@ namespace UnityEngine {
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public class RequireComponent : Attribute {
-		public RequireComponent(Type type) { }
+		public readonly Type type;
+		public RequireComponent(Type type) { this.type = type; }
 	}
 }

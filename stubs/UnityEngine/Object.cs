@@ -85,7 +85,14 @@ namespace UnityEngine {
 		public T GetComponentInChildren<T>() where T : class { return _transform.GetComponentInChildren<T>(); }
 
 		public T AddComponent<T>() where T : Component, new() {
-			T c = new T();
+			// As in Unity, the components that T requires are added first, where missing.
+			foreach (RequireComponent r in typeof(T).GetCustomAttributes(typeof(RequireComponent), true)) {
+				if (!components.Exists(r.type.IsInstanceOfType)) Add((Component)Activator.CreateInstance(r.type));
+			}
+			return Add(new T());
+		}
+
+		T Add<T>(T c) where T : Component {
 			if (c is Transform) {
 				// A RectTransform takes the place of the plain Transform, as Unity does for UI objects.
 				components.Remove(_transform);
