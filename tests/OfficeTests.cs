@@ -62,8 +62,8 @@ public class OfficeTests {
 		PaperStackDropper stack = player.paperStack;
 		Transform sheet = stack.rigidbodies[2].transform;
 		float rest = sheet.localPosition.y;
-		Do("click PaperStackDropper.Pinch 1", "wait 0.06");
-		Assert.True(sheet.localPosition.y > rest * 1.5f);
+		Do("click PaperStackDropper.Pinch 1", "wait 0.02");
+		Assert.InRange(sheet.localPosition.y, rest * 1.01f, rest * 1.125f);
 		Wait(3);
 		Assert.Equal(rest, sheet.localPosition.y, 1);
 		Do("click RoomManager.PlaceNextRoom", "wait 0.1");
@@ -182,6 +182,13 @@ public class OfficeTests {
 			rooms.PlaceNextRoom();
 			Assert.NotEqual(kitchen, rooms.nextRoom);
 		}
+		// Special rooms due at every count from 3: with both in the window, an ordinary room follows.
+		rooms.secondSpecialRoom = 4;
+		for (int count = 3; count <= 5; count++) {
+			rooms.roomCount = count;
+			rooms.PlaceNextRoom();
+		}
+		Assert.False(rooms.nextRoom.specialRoom);
 	}
 
 	[Fact]

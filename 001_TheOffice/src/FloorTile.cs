@@ -26,7 +26,7 @@ public class FloorTile : MonoBehaviour {
 		if( exitIndicator && exitIndicator.gameObject.activeSelf && isExit && owner.chosenExit == this ){
 			RoomManager rm = owner.manager;
 			Vector3 pos = exitIndicator.localPosition;
-			pos.x = Mathf.Lerp( rm.exitAnimationAmplitude, -rm.exitAnimationAmplitude, Mathf.Abs( Mathf.Sin( Time.fixedTime * Mathf.PI / rm.exitAnimationPeriod ) / rm.exitAnimationPeriod ) );
+			pos.x = Mathf.Lerp( rm.exitAnimationAmplitude, -rm.exitAnimationAmplitude, Mathf.Abs( Mathf.Sin( Time.fixedTime * Mathf.PI / rm.exitAnimationPeriod ) ) );
 			exitIndicator.localPosition = pos;
 		}
 	}

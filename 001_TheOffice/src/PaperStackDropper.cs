@@ -59,7 +59,7 @@ public class PaperStackDropper : MonoBehaviour {
 			}
 			//For the pinch movement
 			Vector3 v = stretcher.position;
-			v.x = Mathf.Clamp (v.x, 0.75f, 1.125f);
+			v.y = Mathf.Clamp (v.y, 0.75f, 1.125f);
 			stretcher.position = v;
 		}
 	}

@@ -199,7 +199,7 @@ public class Room : MonoBehaviour {
 					// shifted by -2 gives 3.
 					int neighbourIndex = ((paletteIndex + neighbour) + materialLength) % materialLength;												// Modulo to loop properly.
 					// The second index picks a shade column of that colour's row in the palette.
-					floorTile.carpet.material = manager.materialPalette[neighbourIndex, Random.Range(0, manager.materialPalette.GetLength(1)-1)];		// Set material to palette index.
+					floorTile.carpet.material = manager.materialPalette[neighbourIndex, Random.Range(0, manager.materialPalette.GetLength(1))];		// Set material to palette index.
 				}
 			}
 		}

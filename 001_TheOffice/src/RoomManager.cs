@@ -171,8 +171,8 @@ public class RoomManager : MonoBehaviour {
 			specific = (roomCount - firstSpecialRoom) % (secondSpecialRoom - firstSpecialRoom) == 0;
 
 		MakeRoomList(specific);
-		// If no room fits the wanted kind, the other kind is used.
-		if (roomList.Count == 0) MakeRoomList(!specific);
+		// If no room but those in the window fits the wanted kind, the other kind is used.
+		if (roomList.TrueForAll(r => r == currentRoom || r == nextRoom)) MakeRoomList(!specific);
 
 		Room room;
 		// Redraws until the pick is none of the starting, current or next rooms, so the pool needs

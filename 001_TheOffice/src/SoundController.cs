@@ -61,6 +61,7 @@ public class SoundController : MonoBehaviour {
 		musicSource = gameObject.AddComponent<AudioSource>();
 		musicSource.clip = musicClip;
 		musicSource.loop = true;
+		musicSource.volume = musicVolume;
 
 		pickupSource = gameObject.AddComponent<AudioSource>();
 		effectsSource = gameObject.AddComponent<AudioSource>();

@@ -554,7 +554,6 @@ public class UIManager : StateKitLite<UIStates>
 		alreadyUpdatedUIState = true;
 		UIManager.instance.currentState = UIStates.Home;
 		soundController.playUIButtonSound();
-		soundController.playUIButtonSound();
 	}
 
 	public void characterSelectBackButtonPressed()

@@ -17,7 +17,7 @@ public class WheelSpinner : MonoBehaviour {
 		if( yoyo ){
 			time = Time.time + yoYotimeInSeconds;
 		} else {
-			time = Time.time + 3600;
+			time = float.PositiveInfinity;
 		}
 	}
 	
