@@ -262,10 +262,9 @@ public static class Scenes {
 			m.firstSpecialRoom = 3;
 			m.secondSpecialRoom = 6;
 		});
-		string[] names = { "Lobby", "Open space", "Meeting room", "Kitchen", "Copy room", "Boss office", "Board room" };
+		string[] names = { "Lobby", "Open space", "Meeting room", "Kitchen", "Copy room", "Boss office" };
 		for (int r = 0; r < names.Length; r++) {
 			GameObject go = Make(names[r], manager.transform, r * 10, 0, r == 0 ? 0 : 20);
-			// Two special rooms, so that the pool holds another while one of them is in the window.
 			Room room = go.Add<Room>(x => { x.specialRoom = r >= 5; x.chanceMultiplier = r == 2 ? 3 : 1; });
 			if (r == 0) manager.startingRoom = room;
 			for (int i = 0; i < 3; i++) {

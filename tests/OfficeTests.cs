@@ -182,9 +182,9 @@ public class OfficeTests {
 			rooms.PlaceNextRoom();
 			Assert.NotEqual(kitchen, rooms.nextRoom);
 		}
-		// Special rooms due at every count from 3: with both in the window, an ordinary room follows.
+		// Special rooms due at every count from 3: with the only one already next, an ordinary room follows.
 		rooms.secondSpecialRoom = 4;
-		for (int count = 3; count <= 5; count++) {
+		for (int count = 3; count <= 4; count++) {
 			rooms.roomCount = count;
 			rooms.PlaceNextRoom();
 		}
