@@ -45,7 +45,7 @@ public class PlayerStats : MonoBehaviour {
 
 	public static void Print () {
 		string message = "STATS:";
-		for	(int i = 0; i < 8; i++) {
+		for	(int i = 0; i < (int)PickupType.COUNT; i++) {
 			float val = 0;
 			values.TryGetValue ((PickupType)i, out val);
 			message += "\n\t" + (PickupType)i + "\t-\t" + val;
@@ -54,7 +54,7 @@ public class PlayerStats : MonoBehaviour {
 	}
 
 	public static void ResetValues () {
-		for	(int i = 0; i < 8; i++) {
+		for	(int i = 0; i < (int)PickupType.COUNT; i++) {
 			values [(PickupType)i] = 0;
 		}
 	}
@@ -81,7 +81,7 @@ public class PlayerStats : MonoBehaviour {
 		scaleTarget = 1.0f;
 		speedMultiplier = 1.0f;
 
-		for	(int i = 0; i < 8; i++) {
+		for	(int i = 0; i < (int)PickupType.COUNT; i++) {
 			PickupType pickup = (PickupType)i;
 			if (pickup != PickupType.Coin && pickup != PickupType.Shield)
 				values [pickup] -= Time.deltaTime;

@@ -12,8 +12,8 @@ public class UIPowerupStack : MonoBehaviour {
 	Text[] stackLabels;
 
 	void Start(){
-		stackLabels = new Text[8];
-		for (int i = 0; i < 8; i++) {
+		stackLabels = new Text[(int)PickupType.COUNT];
+		for (int i = 0; i < (int)PickupType.COUNT; i++) {
 			Text label = Instantiate( stackLabelPrototype );
 			label.gameObject.SetActive( true );
 			label.name = ((PickupType)i).ToString();
