@@ -355,7 +355,7 @@ public class BasePlayerController : MonoBehaviour
 
 		orientation = Input.deviceOrientation;
 		screenMiddle = Screen.width / 2;
-		cameraOffset = new Vector3 (0, 0, cameraInitialOffset + cameraInitialOffset * (1.78f - (float)Screen.width / (float)Screen.height) * 0.5f);
+		cameraOffset = new Vector3 (0, 0, cameraInitialOffset + cameraInitialOffset * (1.78f - (float)Screen.width / Screen.height) * 0.5f);
 	}
 
 	void OnApplicationPause (bool pauseStatus)
@@ -394,8 +394,7 @@ public class BasePlayerController : MonoBehaviour
 		if (exitAnimation != null) {
 			exitAnimation.Play ("Open");
 		}
-		Vector3 endPosition = exitTransform.position;
-		endPosition = new Vector3 (exitTransform.position.x, exitTransform.position.y, transform.position.z);
+		Vector3 endPosition = new Vector3 (exitTransform.position.x, exitTransform.position.y, transform.position.z);
 
 		transform.DOMove(endPosition,0.5f).OnComplete(stopWinAnimation);
 

@@ -205,7 +205,7 @@ public class CharacterManager : MonoBehaviour {
 			orientation = Input.deviceOrientation;
 			// With a depth of 10, a 16:9 screen keeps 10, while 4:3 gives 10 + 10 × 0.447 × 0.5 ≈
 			// 12.23.
-			transform.parent.localPosition = new Vector3(0f, 0f, initialOffset + initialOffset * (1.78f - (float)Screen.width/(float)Screen.height)*0.5f);
+			transform.parent.localPosition = new Vector3(0f, 0f, initialOffset + initialOffset * (1.78f - (float)Screen.width/Screen.height)*0.5f);
 		}
 	}
 }

@@ -96,7 +96,7 @@ public class UIController : MonoBehaviour
 
 		for (int i = 0; i < livesUiObjects.Length; i ++)
 		{
-			livesUiObjects[i].enabled = (i < BasePlayerController.livesTotal) ? true : false;
+			livesUiObjects[i].enabled = i < BasePlayerController.livesTotal;
 		}
 	}
 

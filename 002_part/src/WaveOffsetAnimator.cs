@@ -15,9 +15,9 @@ public class WaveOffsetAnimator : MonoBehaviour
         Vector4 waveAndDistance = GetComponent<Renderer>().material.GetVector("_WaveAndDistance");
         float strength = waveAndDistance.w;
         // Example: deltaTime 0.02, strength 0.5 and random 0.4 add 0.004 to x.
-        waveAndDistance.x = waveAndDistance.x + Time.deltaTime * 1 * strength * UnityEngine.Random.value;
-        waveAndDistance.y = waveAndDistance.y - Time.deltaTime * 1 * strength * UnityEngine.Random.value;
-        GetComponent<Renderer>().material.SetVector("_WaveAndDistance", new Vector4(waveAndDistance.x, waveAndDistance.y, waveAndDistance.z, waveAndDistance.w));
+        waveAndDistance.x = waveAndDistance.x + Time.deltaTime * strength * UnityEngine.Random.value;
+        waveAndDistance.y = waveAndDistance.y - Time.deltaTime * strength * UnityEngine.Random.value;
+        GetComponent<Renderer>().material.SetVector("_WaveAndDistance", waveAndDistance);
     }
     public virtual void Main()
     {
