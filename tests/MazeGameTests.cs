@@ -1,5 +1,6 @@
 /*
- * Scene 0, the maze game: one test a job of ../shared/jobs.md (1 to 13). Level 1's maze runs right
+ * Scene 0, the maze game: menus, driving, lives, winning, progress, pickups, characters, settings,
+ * ads, the extra life, saved progress, sounds and wheels, one test each. Level 1's maze runs right
  * from the start, with an Enlarge and a Shield pickup on the way, and turns up to the exit at x = 8.
  */
 using System.Linq;
@@ -263,7 +264,7 @@ public class MazeGameTests {
 		Assert.InRange(reversals, 1, 3);
 	}
 
-	// The rules the jobs rest on.
+	// The rules the tests above rest on.
 
 	[Fact]
 	public void AnInterstitialWaitsForItsSecondsAndSkipsAndEveryRefusalCountsASkip() {

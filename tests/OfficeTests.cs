@@ -1,6 +1,7 @@
 /*
- * Scene 2, the office: jobs 16 to 24 of ../shared/jobs.md. The player stands on the first room's exit,
- * so the desk inside the next room's entrance hits it when that room is placed.
+ * Scene 2, the office: the intro camera, rooms, paper stack, shadows, plugin helper, random clips,
+ * platform objects, variants and the wave (002_part). The player stands on the first room's exit, so
+ * the desk inside the next room's entrance hits it when that room is placed.
  */
 using System.Linq;
 using Heyzap;
@@ -165,7 +166,7 @@ public class OfficeTests {
 		Assert.Equal(before.w, after.w);
 	}
 
-	// The rules the jobs rest on.
+	// The rules the tests above rest on.
 
 	[Fact]
 	public void SpecialRoomsComeAtTheirIntervalAndRoomsOnlyWithinTheirBounds() {

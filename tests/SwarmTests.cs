@@ -1,5 +1,5 @@
 /*
- * Scene 1, the swarm variant: jobs 14 and 15 of ../shared/jobs.md.
+ * Scene 1, the swarm variant: the swarm following its leader, and its HUD.
  */
 using System.Linq;
 using UnityEngine;
