@@ -265,7 +265,7 @@ public static class Scenes {
 		string[] names = { "Lobby", "Open space", "Meeting room", "Kitchen", "Copy room", "Boss office" };
 		for (int r = 0; r < names.Length; r++) {
 			GameObject go = Make(names[r], manager.transform, r * 10, 0, r == 0 ? 0 : 20);
-			Room room = go.Add<Room>(x => { x.specialRoom = r >= 5; x.chanceMultiplier = r == 2 ? 3 : 1; });
+			Room room = go.Add<Room>(x => { x.specialRoom = r == 5; x.chanceMultiplier = r == 2 ? 3 : 1; });
 			if (r == 0) manager.startingRoom = room;
 			for (int i = 0; i < 3; i++) {
 				for (int j = 0; j < 3; j++) {

@@ -33,8 +33,7 @@ namespace UnityEngine.EventSystems {
 
 	public class EventSystem {
 		public static readonly EventSystem current = new EventSystem();
-		// Never set: the host's taps are never on a UI element (its buttons are clicked by name).
-		public bool pointerOverUI;
-		public bool IsPointerOverGameObject() { return pointerOverUI; }
+		// The host's taps are never on a UI element (its buttons are clicked by name).
+		public bool IsPointerOverGameObject() { return false; }
 	}
 }
